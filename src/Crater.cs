@@ -1,0 +1,32 @@
+/*
+ * Rises along its local up axis each frame until it is within 0.05 units of the target given to
+ * initializeCrater. It then snaps to that target and disables itself.
+ */
+using UnityEngine;
+
+public class Crater : MonoBehaviour {
+	
+	public float riseSpeed = 2;
+	
+	Vector3 targetPosition;
+	
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+		if(Vector3.Distance(transform.position,targetPosition) > 0.05f)
+			transform.Translate(Vector3.up*riseSpeed*Time.deltaTime, Space.Self);
+		else {
+			transform.position = targetPosition;
+			enabled = false;
+		}
+	}
+	
+	public void initializeCrater (Vector3 targetPosition) {
+		this.targetPosition = targetPosition;
+		enabled = true;
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class PerfectWinAnimationEvents : MonoBehaviour 
+{
+	public AudioClip[] sounds;
+	private bool patbjorn;
+
+	// Use this for initialization
+	void Start ()
+	{
+		Localization local = GameObject.Find("MASTER CONTROL").GetComponent<Localization>();
+		SoundMaster sm = GameObject.Find("MASTER CONTROL").GetComponent<SoundMaster>();
+		sm.soundScapeVolumeModifier = 0.0f;
+
+		audio.PlayOneShot(local.GetVoice(Localization.Voice.PerfectWin));
+		patbjorn = false;
+	}
+	
+	public void PlayWinSound() 
+	{
+		if(!patbjorn)
+		{
+			audio.clip = sounds[Random.Range(0,sounds.Length)];
+			patbjorn = true;
+			audio.Play();
+		}
+	}
+}
