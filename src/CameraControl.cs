@@ -110,9 +110,7 @@ public class CameraControl : MonoBehaviour {
 
 	public void pitchCamera(float axisInput) {
 		transform.Rotate(Vector3.right, axisInput * -pitchSpeed * Time.deltaTime);
-		// eulerAngles.x reads 0 to 360, so a pitch just below zero reads near 360 and clamps to
-		// maxZoomCameraPitch.
-		float oldPitch = Mathf.Clamp(transform.localRotation.eulerAngles.x,minZoomCameraPitch,maxZoomCameraPitch);
+		float oldPitch = Mathf.Clamp(Mathf.DeltaAngle(0, transform.localRotation.eulerAngles.x),minZoomCameraPitch,maxZoomCameraPitch);
 		transform.localRotation = Quaternion.Euler(new Vector3(oldPitch, transform.localRotation.eulerAngles.y, transform.localRotation.eulerAngles.z));
 	}
 }

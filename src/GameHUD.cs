@@ -231,7 +231,7 @@ public class GameHUD : MonoBehaviour, IGui
 				GUI.Box(
 					new Rect(commData.position.x + regionNameOffset.x, commData.position.y + regionNameOffset.y + posY, regionNameOffset.width, regionNameOffset.height),
 					localization.GetText(commData.city.regionName),
-					cityNameStyle);
+					regionNameStyle);
 
 				// Population
                 float s = SingleDigitMillions((int)(commData.city.populationCurrent * ((float)commData.city.healthCurrent / (float)commData.city.healthMax)));

@@ -53,6 +53,7 @@ public class GrannyBehaviour : MonoBehaviour
 	private LevelManager levelManager;
 	private Transform earthTransform;
 	public int terrain = 0; //none = 0, ground = 1, shallow water = 2, deep water = 3
+	public enum Terrain { Ground = 1, Water = 2 }
 	private Animation anim;
 	private bool allowAnim = true;
 	public string bestAnimation{ get; set; }
@@ -265,7 +266,7 @@ public class GrannyBehaviour : MonoBehaviour
 					} else if (ColorDistance(hitColor, Color.blue) < .1f) {
 						terrainAnim = animWade;
 						currentSpeed = deepWaterSpeed;
-						if (levelManager.currentTutorialStep == LevelManager.TutorialStep.Jump)
+						if (levelManager.currentTutorialStep == LevelManager.TutorialStep.waitingForWater)
 						{
 							levelManager.currentTutorialStep = LevelManager.TutorialStep.Water;
 						}

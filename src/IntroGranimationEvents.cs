@@ -18,4 +18,9 @@ public class IntroGranimationEvents : MonoBehaviour
         audio.Stop();
         transform.parent.GetComponent<GrannyIntro>().StartGameplay();
     }
+
+    public void PushChairBack()
+    {
+        transform.parent.GetComponent<GrannyIntro>().PushChairBack();
+    }
 }

@@ -336,6 +336,7 @@ public class LevelManager : MonoBehaviour {
     }
     public enum TutorialStep
     {
+        None,
         waitingForWater,
         Wasd,
         PickupWeapon,

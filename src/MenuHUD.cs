@@ -97,13 +97,13 @@ public class MenuHUD : MonoBehaviour, IGui
             {
                 languageStyle.normal.background = engPassive;
                 languageStyle.hover.background = engHover;
-				Thread.CurrentThread.CurrentCulture = new CultureInfo("da-DK"); 
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US"); 
             }
             else 
             {
                 languageStyle.normal.background = danPassive;
                 languageStyle.hover.background = danHover;
-				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US"); 
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("da-DK"); 
             }
         }
 

@@ -140,6 +140,8 @@ public class SoundMaster : MonoBehaviour {
 
 
 	public void TurnDownSoundScapeVolume(float lowVolumeDuration) {
+		TurnDownSoundScapeVolume();
+		StartCoroutine(ReturnSoundScapeVolumeToNormal(lowVolumeDuration));
 	}
 
 	public void TurnDownSoundScapeVolume() {
@@ -162,6 +164,10 @@ public class SoundMaster : MonoBehaviour {
 	}
 
 	public void TurnDownElseSpeak(float lowVolumeDuration) {
+		for(int i = 0; i < elseSpeakAudioSources.Length; i++) {
+			elseSpeakAudioSources[i].volume = 0;
+		}
+		StartCoroutine(ReturnElseSpeakVolumeToNormal(lowVolumeDuration));
 	}
 
 	public IEnumerator ReturnElseSpeakVolumeToNormal(float lowVolumeDuration) {
