@@ -185,6 +185,7 @@ public static class Scene {
 		});
 		Add<SpawnUFO>(master, s => { s.normalUfoPrefab = normalUfo; s.tankUfoPrefab = tankUfo; s.speedoUfoPrefab = speedoUfo; });
 		Add<GameHUD>(master, h => {
+			h.moveSpeed = 600; h.acceleration = 200;
 			h.ufoHudCombos = Enumerable.Range(1, 8).Select(i => Mat("ufoHudCombo" + i)).ToArray();
 			h.progressUFO = new Rect(330, 555, 40, 40); h.progressUFOText = new Rect(380, 555, 60, 40);
 			h.progressPeople = new Rect(480, 555, 40, 40); h.progressPeopleText = new Rect(530, 555, 120, 40);
@@ -218,7 +219,7 @@ public static class Scene {
 		// Granny, her animated model and her camera
 		granny.transform.position = Start;
 		Add<GrannyBehaviour>(granny);
-		Add<NoiseHandler>(granny, n => n.relativeVolume = 1);
+		Add<NoiseHandler>(granny, n => { n.noise = Clip("noise", 30); n.relativeVolume = 1; });
 		Add<CapsuleCollider>(granny, c => { c.radius = 0.5f; c.height = 2; c.center = new Vector3(0, 0.9f, 0); });
 		granny.AddComponent<AudioSource>();
 		granny.AddComponent<AudioListener>();
