@@ -89,14 +89,14 @@ namespace UnityEngine {
 
 	// One thing the GUI showed: what, where on the screen, the texture or the text, and GUI.color.
 	public class GUIItem {
-		public string kind, texture, text;
+		public string kind, texture, text, font;
 		public Rect rect;
 		public Color color;
 		public int depth;
 		public override string ToString() {
 			string what = texture != null ? "[" + texture + "]" : "";
 			if (text != null) what += (what.Length > 0 ? " " : "") + "\"" + text.Trim().Replace("\n", " ") + "\"";
-			string tint = color == Color.white ? "" : " color " + color;
+			string tint = (font == null ? "" : " font " + font) + (color == Color.white ? "" : " color " + color);
 			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} at ({2:0},{3:0} {4:0}x{5:0}){6}",
 				kind, what, rect.x, rect.y, rect.width, rect.height, tint);
 		}
@@ -119,8 +119,9 @@ namespace UnityEngine {
 			return new Rect(a.x, a.y, b.x - a.x, b.y - a.y);
 		}
 
-		static Rect Record(string kind, Rect position, Texture texture, string text) {
+		static Rect Record(string kind, Rect position, Texture texture, string text, GUIStyle style = null) {
 			var item = new GUIItem { kind = kind, rect = ToScreen(position), texture = texture == null ? null : texture.name, text = text, color = color, depth = depth };
+			if (style != null && style.font != null) item.font = style.font.name;
 			drawing.Add(item);
 			return item.rect;
 		}
@@ -132,13 +133,13 @@ namespace UnityEngine {
 		}
 
 		public static void Label(Rect position, string text) { Label(position, text, new GUIStyle()); }
-		public static void Label(Rect position, string text, GUIStyle style) { Record("label", position, null, text); }
-		public static void Box(Rect position, string text, GUIStyle style) { Record("box", position, style.normal.background, text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Record("label", position, null, text, style); }
+		public static void Box(Rect position, string text, GUIStyle style) { Record("box", position, style.normal.background, text, style); }
 
 		public static bool Button(Rect position, Texture image) { return Clicked(Record("button", position, image, null)); }
 		public static bool Button(Rect position, string text) { return Button(position, text, new GUIStyle()); }
 		public static bool Button(Rect position, string text, GUIStyle style) {
-			return Clicked(Record("button", position, style.normal.background, string.IsNullOrEmpty(text) ? null : text));
+			return Clicked(Record("button", position, style.normal.background, string.IsNullOrEmpty(text) ? null : text, style));
 		}
 
 		// A click is used by the first button it falls on.
