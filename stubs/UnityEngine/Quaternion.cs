@@ -42,7 +42,6 @@ namespace UnityEngine {
 		public static Quaternion FromToRotation(Vector3 from, Vector3 to) {
 			Vector3 f = from.normalized, t = to.normalized;
 			float d = Vector3.Dot(f, t);
-			if (d >= 0.999999f) return identity;
 			if (d <= -0.999999f) {
 				Vector3 ax = Vector3.Cross(Vector3.right, f);
 				if (ax.sqrMagnitude < 1e-6f) ax = Vector3.Cross(Vector3.up, f);
