@@ -1,7 +1,8 @@
 // Level 0, built in code as Unity's scene and assets would hold it (shared/SCENE.md), with blank
 // placeholder art named after its field. Granny starts near the north pole of the Earth; the
 // barrier rings her start area, with Hekla, the rolling pin, the chair and a pond inside it, London
-// a short walk outside, the other cities far off on land and a sea in the south.
+// a short walk outside, the other cities farther off on land in a chain round the pole, and a sea in
+// the south.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -119,14 +120,16 @@ public static class Scene {
 		return map;
 	}
 
-	static readonly (string name, float lat, float lon, int population, int wave, int tanks, Localization.Text title, Localization.Text region, Localization.Voice[] voices)[] cityList = {
-		("London", 0, 0, 8900000, 1, 0, Localization.Text.NameLondon, Localization.Text.RegionEurope, new[] { Localization.Voice.London, Localization.Voice.London2, Localization.Voice.London3 }),
-		("Rio de Janeiro", 15, -120, 6300000, 2, 0, Localization.Text.NameRio, Localization.Text.RegionSouthAmerica, new[] { Localization.Voice.Rio, Localization.Voice.Rio2 }),
-		("New York", 30, -60, 8400000, 2, 0, Localization.Text.NameNew_York, Localization.Text.RegionNorthAmerica, new[] { Localization.Voice.NewYork, Localization.Voice.America }),
-		("Tokyo", 35, 120, 13900000, 3, 1, Localization.Text.NameTokyo, Localization.Text.RegionAsia, new[] { Localization.Voice.Tokyo, Localization.Voice.Tokyo2 }),
-		("Sydney", 0, 170, 5300000, 3, 0, Localization.Text.NameSidney, Localization.Text.RegionOceania, new[] { Localization.Voice.Sydney, Localization.Voice.Sydney2, Localization.Voice.Australia }),
-		("Mumbai", 20, 75, 12400000, 4, 0, Localization.Text.NameMumbay, Localization.Text.RegionIndia, new[] { Localization.Voice.Mumbai, Localization.Voice.Mumbai2 }),
-		("Johannesburg", -20, 30, 4400000, 4, 0, Localization.Text.NameJohannesburg, Localization.Text.RegionAfrica, new[] { Localization.Voice.Johannesburg, Localization.Voice.Johannesburg2 }),
+	// London a short walk from the start; the others far off, each wave's cities near each other
+	// and near the wave before, with the health that lets Granny walk there in time.
+	static readonly (string name, float lat, float lon, int population, int health, int wave, int tanks, Localization.Text title, Localization.Text region, Localization.Voice[] voices)[] cityList = {
+		("London", 0, 0, 8900000, 10, 1, 0, Localization.Text.NameLondon, Localization.Text.RegionEurope, new[] { Localization.Voice.London, Localization.Voice.London2, Localization.Voice.London3 }),
+		("Rio de Janeiro", 50, 40, 6300000, 30, 2, 0, Localization.Text.NameRio, Localization.Text.RegionSouthAmerica, new[] { Localization.Voice.Rio, Localization.Voice.Rio2 }),
+		("New York", 50, 75, 8400000, 30, 2, 0, Localization.Text.NameNew_York, Localization.Text.RegionNorthAmerica, new[] { Localization.Voice.NewYork, Localization.Voice.America }),
+		("Tokyo", 50, 110, 13900000, 30, 3, 1, Localization.Text.NameTokyo, Localization.Text.RegionAsia, new[] { Localization.Voice.Tokyo, Localization.Voice.Tokyo2 }),
+		("Sydney", 50, 145, 5300000, 30, 3, 0, Localization.Text.NameSidney, Localization.Text.RegionOceania, new[] { Localization.Voice.Sydney, Localization.Voice.Sydney2, Localization.Voice.Australia }),
+		("Mumbai", 50, 180, 12400000, 30, 4, 0, Localization.Text.NameMumbay, Localization.Text.RegionIndia, new[] { Localization.Voice.Mumbai, Localization.Voice.Mumbai2 }),
+		("Johannesburg", 50, 215, 4400000, 30, 4, 0, Localization.Text.NameJohannesburg, Localization.Text.RegionAfrica, new[] { Localization.Voice.Johannesburg, Localization.Voice.Johannesburg2 }),
 	};
 
 	public static void Build() {
@@ -214,7 +217,7 @@ public static class Scene {
 			source.loop = true;
 			source.volume = 0.8f;
 		}
-		foreach (Vector3 at in new[] { Ground(-4, 5), LatLon(0, 0), LatLon(35, 120) }) OnGround("SoundScapeMarker", at, "SoundScapeMarker");
+		foreach (Vector3 at in new[] { Ground(-4, 5), Ground(Start.x, 17), LatLon(50, 110) }) OnGround("SoundScapeMarker", at, "SoundScapeMarker");
 
 		// Granny, her animated model and her camera
 		granny.transform.position = Start;
@@ -272,7 +275,7 @@ public static class Scene {
 		foreach (var c in cityList) {
 			GameObject city = OnGround(c.name, c.name == "London" ? Ground(Start.x, 17) : LatLon(c.lat, c.lon), "City");
 			Add<City>(city, x => {
-				x.populationMax = c.population; x.attackWave = c.wave; x.tankUfos = c.tanks;
+				x.populationMax = c.population; x.healthMax = c.health; x.attackWave = c.wave; x.tankUfos = c.tanks;
 				x.warningDelay = 1; x.attackDelay = 3;
 				x.audioMessages = c.voices; x.cityName = c.title; x.regionName = c.region;
 				x.textMessage = (Localization.Text)Enum.Parse(typeof(Localization.Text), c.title.ToString().Substring(4));

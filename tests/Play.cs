@@ -44,7 +44,7 @@ public abstract class Play {
 		if (step == LevelManager.TutorialStep.Wasd) return;
 		Do("hold W", "wait 5", "release W");
 		if (step == LevelManager.TutorialStep.PickupWeapon) return;
-		WalkTo(Find<WeaponPickup>().transform.position, 0.5f);
+		WalkTo(Find<WeaponPickup>().transform.position, 1.5f);
 		Do("wait 0.1");
 		if (step == LevelManager.TutorialStep.KillNormalUFO) return;
 		Smash(false);
