@@ -33,6 +33,10 @@ public class SoundMaster : MonoBehaviour {
 
 	bool NormalSoundScapeVol = true;
 
+	// TurnDownVolume calls still holding the soundscape and Granny's sources down
+	int soundScapeDowns = 0;
+	int elseSpeakDowns = 0;
+
 	void Awake() {
 		// The modifier is applied once here and the result is stored as each source's normal
 		// level. The low target is that level divided by soundscapeFactorReduction, so 0.8 / 2
@@ -140,6 +144,7 @@ public class SoundMaster : MonoBehaviour {
 
 
 	public void TurnDownSoundScapeVolume(float lowVolumeDuration) {
+		soundScapeDowns++;
 		TurnDownSoundScapeVolume();
 		StartCoroutine(ReturnSoundScapeVolumeToNormal(lowVolumeDuration));
 	}
@@ -158,12 +163,14 @@ public class SoundMaster : MonoBehaviour {
 
 	public IEnumerator ReturnSoundScapeVolumeToNormal(float lowVolumeDuration) {
 		yield return new WaitForSeconds(lowVolumeDuration);
+		soundScapeDowns--;
 		for(int i = 0; i < soundScapeAudioSources.Length; i++) {
 			soundScapeAudioSources[i].volume = soundScapeVolumes[i];
 		}
 	}
 
 	public void TurnDownElseSpeak(float lowVolumeDuration) {
+		elseSpeakDowns++;
 		for(int i = 0; i < elseSpeakAudioSources.Length; i++) {
 			elseSpeakAudioSources[i].volume = 0;
 		}
@@ -172,6 +179,7 @@ public class SoundMaster : MonoBehaviour {
 
 	public IEnumerator ReturnElseSpeakVolumeToNormal(float lowVolumeDuration) {
 		yield return new WaitForSeconds(lowVolumeDuration);
+		elseSpeakDowns--;
 		for(int i = 0; i < elseSpeakAudioSources.Length; i++) {
 			elseSpeakAudioSources[i].volume = elseSpeakVolumes[i];
 		}
@@ -199,7 +207,7 @@ public class SoundMaster : MonoBehaviour {
 		if(elseTalking && !shutupElse) {
 			lowerVolume = true;
 		}
-		if(elseAttacking) {
+		if(elseAttacking || elseSpeakDowns > 0) {
 			shutupElse = true;
 		}
 
@@ -231,7 +239,7 @@ public class SoundMaster : MonoBehaviour {
 
 	void AdjustSoundScapeVolume() {
 
-		if(!NormalSoundScapeVol) {
+		if(!NormalSoundScapeVol || soundScapeDowns > 0) {
 			for(int i = 0; i < soundScapeAudioSources.Length; i++) {
 				if(soundScapeAudioSources[i].volume > soundScapeLowVolumeTarget[i]) {
 					// Each physics step moves the volume by 2% of the gap between normal and low,

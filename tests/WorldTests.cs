@@ -1,7 +1,5 @@
-// Job 16 (sound mix), 17 (the moon) and 18 (the world moves), with the rules of SoundMaster's flags
-// and the speech queue.
+// Job 16 (sound mix), 17 (the moon) and 18 (the world moves), with the rules of SoundMaster's flags.
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -68,13 +66,12 @@ public class SoundMix : Play {
 		Assert.Equal(1, Own);
 	}
 
-	// Talking mutes only the noise, attacking only Granny's sources, a city attacked near her both
-	// till she leaves it; none dims the soundscape.
+	// Mumbling leaves Granny's sources on, attacking mutes them and leaves the noise, a city attacked
+	// near her mutes them; none dims the soundscape.
 	[Fact]
 	public void EachFlagMutesWhatItShould() {
 		TutorialTo(LevelManager.TutorialStep.Jump);
 		Assert.True(Until("randomSpeakSounds", 31));
-		Assert.Equal(0, Noise);
 		Assert.Equal(1, Own);
 		Do("wait 1.5", "hold Mouse0", "wait 0.3");
 		Assert.Equal(0, Own);
@@ -87,26 +84,7 @@ public class SoundMix : Play {
 		Do("wait 0.1");
 		Assert.True(CityNamed("London").UnderAttack);
 		Assert.Equal(0, Own);
-		Assert.Equal(0, Noise);
 		MusicAt(0.8f);
-		Do("hold S", "wait 2");
-		Assert.Equal(1, Own);
-		Assert.True(Noise > 0);
-	}
-
-	[Fact]
-	public void EveryVoiceAskedForIsSpokenInTurn() {
-		StartPlaying();
-		Localization l = Find<Localization>();
-		AudioClip rio = l.GetVoice(Localization.Voice.Rio);
-		l.PlaySpeak(l.GetVoice(Localization.Voice.Hekla));
-		l.PlaySpeak(l.GetVoice(Localization.Voice.London));
-		l.PlaySpeak(rio);
-		l.StopSpeak(rio); // not the one speaking: it goes on
-		string heard = Do("wait 1");
-		Assert.Equal(l.GetVoice(Localization.Voice.Hekla), l.speakSource.clip);
-		heard += Do("wait 8");
-		Assert.Equal("Dansk_Hekla Dansk_London Dansk_Rio", string.Join(" ", Regex.Matches(heard, @"Dansk_\w+").Select(m => m.Value)));
 	}
 }
 

@@ -61,6 +61,7 @@ namespace UnityEngine {
 				copy.gameObject = go;
 				if (copy is Behaviour b) b.enabledField = ((Behaviour)c).enabledField;
 				go.components.Add(copy);
+				Player.Changed();
 				map[c] = copy;
 			}
 			foreach (Transform child in source.transform.children) CloneTree(child.gameObject, go.transform, map);
@@ -116,6 +117,7 @@ namespace UnityEngine {
 			transform = AddComponent<Transform>();
 			Player.scene.Add(this);
 			inScene = true;
+			Player.Changed();
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -124,6 +126,7 @@ namespace UnityEngine {
 			var c = (Component)Activator.CreateInstance(type);
 			c.gameObject = this;
 			components.Add(c);
+			Player.Changed();
 			if (inScene && !Player.loading) Player.Awaken(c);
 			return c;
 		}

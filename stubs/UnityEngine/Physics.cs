@@ -139,12 +139,13 @@ namespace UnityEngine {
 		// OnCollisionEnter, to the scripts of both objects. Parts of one object don't touch.
 		internal static void Step() {
 			List<Collider> all = Colliders();
+			var shapes = all.Select(c => { c.Shape(out Vector3 a, out Vector3 b, out float r); return (a, b, r, c.transform.root); }).ToList();
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++) {
 				for (int j = i + 1; j < all.Count; j++) {
 					Collider a = all[i], b = all[j];
-					if (a.transform.root == b.transform.root) continue;
-					if (Touching(a, b, out Vector3 pa, out Vector3 pb)) {
+					if (shapes[i].root == shapes[j].root) continue;
+					if (Touching(shapes[i], shapes[j], out Vector3 pa, out Vector3 pb)) {
 						now.Add((a, b));
 						if (!overlaps.Contains((a, b))) Enter(a, b, pa, pb);
 					}
@@ -174,9 +175,9 @@ namespace UnityEngine {
 		}
 
 		// Whether two colliders overlap, with the point on each surface nearest to the other.
-		static bool Touching(Collider a, Collider b, out Vector3 onA, out Vector3 onB) {
-			a.Shape(out Vector3 a0, out Vector3 a1, out float ra);
-			b.Shape(out Vector3 b0, out Vector3 b1, out float rb);
+		static bool Touching((Vector3, Vector3, float, Transform) a, (Vector3, Vector3, float, Transform) b, out Vector3 onA, out Vector3 onB) {
+			var (a0, a1, ra, _) = a;
+			var (b0, b1, rb, _) = b;
 			Vector3 ca = a0, cb = b0;
 			for (int i = 0; i < 4; i++) {
 				cb = Collider.ClosestOnSegment(b0, b1, ca);
