@@ -223,7 +223,8 @@ public static class Scene {
 		granny.transform.position = Start;
 		Add<GrannyBehaviour>(granny);
 		Add<NoiseHandler>(granny, n => { n.noise = Clip("noise", 30); n.relativeVolume = 1; });
-		Add<CapsuleCollider>(granny, c => { c.radius = 0.5f; c.height = 2; c.center = new Vector3(0, 0.9f, 0); });
+		// Her radius also sets how far ahead her steps look for walls: more than a step.
+		Add<CapsuleCollider>(granny, c => { c.radius = 1.2f; c.height = 2.4f; c.center = new Vector3(0, 1.1f, 0); });
 		granny.AddComponent<AudioSource>();
 		granny.AddComponent<AudioListener>();
 		GameObject else_ = Obj("Ani_Else", granny.transform);
