@@ -36,7 +36,6 @@ namespace UnityEngine {
 
 		public AnimationState this[string name] { get { return states.TryGetValue(name, out AnimationState s) ? s : null; } }
 		public IEnumerator GetEnumerator() { return states.Values.GetEnumerator(); }
-		public bool isPlaying { get { return states.Values.Any(s => s.enabled); } }
 
 		public void AddClip(AnimationClip clip, string newName) {
 			states[newName] = new AnimationState { clip = clip, name = newName, wrapMode = clip.wrapMode };
@@ -50,7 +49,6 @@ namespace UnityEngine {
 			return copy;
 		}
 
-		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation) { CrossFade(animation); return true; }
 
 		// Fades are instant here: the clip plays on from where it is, or from its start, and the others stop.
@@ -61,7 +59,6 @@ namespace UnityEngine {
 		}
 
 		public bool IsPlaying(string name) { return this[name] != null && this[name].enabled; }
-		public void Stop() { foreach (AnimationState s in states.Values) { s.enabled = false; s.time = 0; } }
 
 		internal void Advance(float deltaTime) {
 			foreach (AnimationState s in states.Values.Where(s => s.enabled).ToList()) {

@@ -26,11 +26,6 @@ namespace UnityEngine {
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static Object Instantiate(Object original) {
-			Transform t = ((GameObject)original).transform;
-			return Instantiate(original, t.position, t.rotation);
-		}
-
 		// Clones the object with its children and components; scripts get their public fields copied,
 		// references inside the clone pointing at the clone, and Awake at once.
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
@@ -132,7 +127,6 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T>() where T : class { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
 		public T GetComponentInChildren<T>() where T : class { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
 		public T[] GetComponentsInChildren<T>() where T : class {
@@ -162,7 +156,6 @@ namespace UnityEngine {
 		internal virtual void Awake() { }
 
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return gameObject.GetComponentsInChildren<T>(); }
 
@@ -203,10 +196,9 @@ namespace UnityEngine {
 			return co;
 		}
 
-		public void StopAllCoroutines() { Player.coroutines.RemoveAll(c => c.owner == this); }
 	}
 
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		Vector3 localPos;
 		Quaternion localRot = Quaternion.identity;
 		Vector3 scale = Vector3.one;
@@ -216,8 +208,6 @@ namespace UnityEngine {
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return scale; } set { scale = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale {
 			get { return parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale); }
@@ -256,9 +246,6 @@ namespace UnityEngine {
 		}
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
@@ -286,7 +273,6 @@ namespace UnityEngine {
 			rotation = q * rotation;
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
 			Vector3 direction = worldPosition - position;

@@ -8,7 +8,6 @@ namespace UnityEngine {
 	public struct Ray {
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public struct RaycastHit {
@@ -17,19 +16,15 @@ namespace UnityEngine {
 		public Collider collider;
 		// A sphere collider gives its spherical mapping: x the longitude, y the latitude, both 0..1.
 		public Vector2 textureCoord;
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct ContactPoint {
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Vector3 point;
 	}
 
 	public class Collision {
 		public Collider collider;
 		public ContactPoint[] contacts;
-		public Transform transform { get { return collider.transform; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public abstract class Collider : Component {
@@ -57,14 +52,14 @@ namespace UnityEngine {
 				t = -half - Mathf.Sqrt(disc);
 			} else {
 				for (int i = 0; ; i++) {
-					float d = Distance(ray.GetPoint(t));
+					float d = Distance(ray.origin + ray.direction * t);
 					if (d < 1e-4f) break;
 					t += d;
 					if (i > 200 || t > distance) return false;
 				}
 			}
 			if (t > distance) return false;
-			Vector3 point = ray.GetPoint(t);
+			Vector3 point = ray.origin + ray.direction * t;
 			Vector3 normal = (point - ClosestOnSegment(a, b, point)).normalized;
 			hitInfo = new RaycastHit { point = point, normal = normal, distance = t, collider = this };
 			if (this is SphereCollider) {
@@ -120,10 +115,6 @@ namespace UnityEngine {
 			return hits.Length > 0;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) {
-			return RaycastAll(origin, direction, distance).Length > 0;
-		}
-
 		// Every collider the ray enters, triggers too, nearest first; a ray that starts inside a
 		// collider does not hit it.
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) {
@@ -165,13 +156,13 @@ namespace UnityEngine {
 				Player.SendToObject(a.gameObject, "OnTriggerEnter", b);
 				Player.SendToObject(b.gameObject, "OnTriggerEnter", a);
 			} else {
-				Player.SendToObject(a.gameObject, "OnCollisionEnter", Contact(a, b, pointOnB));
-				Player.SendToObject(b.gameObject, "OnCollisionEnter", Contact(b, a, pointOnA));
+				Player.SendToObject(a.gameObject, "OnCollisionEnter", Contact(b, pointOnB));
+				Player.SendToObject(b.gameObject, "OnCollisionEnter", Contact(a, pointOnA));
 			}
 		}
 
-		static Collision Contact(Collider self, Collider other, Vector3 point) {
-			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point, thisCollider = self, otherCollider = other } } };
+		static Collision Contact(Collider other, Vector3 point) {
+			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point } } };
 		}
 
 		// Whether two colliders overlap, with the point on each surface nearest to the other.

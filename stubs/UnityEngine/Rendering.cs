@@ -32,11 +32,8 @@ namespace UnityEngine {
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		public Texture mainTexture;
 		public Color color = Color.white;
-		public Material() { }
-		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
 		public Vector2 GetTextureOffset(string propertyName) { return offsets.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.zero; }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 	}
 
 	public class Font : Object {
@@ -47,7 +44,6 @@ namespace UnityEngine {
 		public bool enabled = true;
 		public Material[] materials = { new Material() };
 		public Material material { get { return materials[0]; } set { materials[0] = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		internal override Component Clone() {
 			var copy = (Renderer)base.Clone();
 			copy.materials = (Material[])materials.Clone();
@@ -72,7 +68,6 @@ namespace UnityEngine {
 		public Vector3 rndVelocity;
 		public int particleCount;
 		public void Emit() { particleCount += (int)Random.Range(minEmission, maxEmission); }
-		public void Emit(int count) { particleCount += count; }
 	}
 
 	public class GUIStyleState {
@@ -84,7 +79,6 @@ namespace UnityEngine {
 		public Font font;
 		public TextAnchor alignment;
 		public bool wordWrap;
-		public int fontSize;
 	}
 
 	// One thing the GUI showed: what, where on the screen, the texture or the text, and GUI.color.
@@ -132,12 +126,10 @@ namespace UnityEngine {
 			Record("texture", position, image, null);
 		}
 
-		public static void Label(Rect position, string text) { Label(position, text, new GUIStyle()); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record("label", position, null, text, style); }
 		public static void Box(Rect position, string text, GUIStyle style) { Record("box", position, style.normal.background, text, style); }
 
 		public static bool Button(Rect position, Texture image) { return Clicked(Record("button", position, image, null)); }
-		public static bool Button(Rect position, string text) { return Button(position, text, new GUIStyle()); }
 		public static bool Button(Rect position, string text, GUIStyle style) {
 			return Clicked(Record("button", position, style.normal.background, string.IsNullOrEmpty(text) ? null : text, style));
 		}
