@@ -162,10 +162,11 @@ public class GrannyJumps : GrannyPlay {
 	public void SpaceSneezesHerUpAndBringsHerDown() {
 		TutorialTo(Step.Jump);
 		Vector3 rest = Cam.localPosition;
-		string heard = Do("press Space", "wait 3", "look");
+		// A pause on the way up leaves the jump as high as one without it.
+		string heard = Do("press Space", "wait 1.2", "press Escape", "wait 2", "click 100 100", "wait 1.8", "look");
 		Assert.Contains("groundJumps", heard);
 		Assert.Contains("Granny: map_jump_cycle", heard);
-		Assert.True(Above > 30 && Granny.atApex);
+		Assert.True(Above > 40 && Granny.atApex);
 		Assert.True(Cam.localPosition.z > rest.z + 0.2f && Cam.localRotation.eulerAngles.x > 70);
 		Do("press Space", "wait 4");
 		Assert.InRange(Above, -0.01f, 0.01f);

@@ -63,9 +63,9 @@ public class Menu : Play {
 		Do("click 630 550");
 		Assert.Contains("[noSoundPassive]", Screen());
 		Assert.Equal(0, AudioListener.volume);
-		Do("click 630 550");
+		Assert.Contains("sounds: soundscapeWind, soundscapeBirds", Do("click 630 550"));
 		Assert.Contains("[soundOnPassive]", Screen());
-		Assert.All(music, m => Assert.True(m.enabled));
+		Assert.All(music, m => Assert.True(m.enabled && m.isPlaying));
 		Assert.Equal(1, AudioListener.volume);
 	}
 

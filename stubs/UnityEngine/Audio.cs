@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): sound. Nothing is heard; a source plays for
-// its clip's length in game time, and the listener keeps the list of clips started, for the host.
+// its clip's length in real time, and the listener keeps the list of clips started, for the host.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -24,13 +24,16 @@ namespace UnityEngine {
 		public AudioRolloffMode rolloffMode;
 		double playingUntil = double.MinValue;
 
-		// Disabling a source stops it.
-		public override bool enabled { get { return base.enabled; } set { base.enabled = value; if (!value) Stop(); } }
-		public bool isPlaying { get { return Time.time_ < playingUntil; } }
+		// Disabling a source stops it; enabling one that plays on awake starts its clip again.
+		public override bool enabled {
+			get { return base.enabled; }
+			set { bool was = base.enabled; base.enabled = value; if (!value) Stop(); else if (!was && playOnAwake) Play(); }
+		}
+		public bool isPlaying { get { return Time.realTime_ < playingUntil; } }
 
 		public void Play() {
 			if (clip == null || !enabled) return;
-			playingUntil = loop ? double.MaxValue : Time.time_ + clip.length;
+			playingUntil = loop ? double.MaxValue : Time.realTime_ + clip.length;
 			AudioListener.started.Add(clip);
 		}
 
