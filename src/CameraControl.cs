@@ -109,8 +109,7 @@ public class CameraControl : MonoBehaviour {
 	}
 
 	public void pitchCamera(float axisInput) {
-		transform.Rotate(Vector3.right, axisInput * -pitchSpeed * Time.deltaTime);
-		float oldPitch = Mathf.Clamp(Mathf.DeltaAngle(0, transform.localRotation.eulerAngles.x),minZoomCameraPitch,maxZoomCameraPitch);
+		float oldPitch = Mathf.Clamp(Mathf.DeltaAngle(0, transform.localRotation.eulerAngles.x) + axisInput * -pitchSpeed * Time.deltaTime,minZoomCameraPitch,maxZoomCameraPitch);
 		transform.localRotation = Quaternion.Euler(new Vector3(oldPitch, transform.localRotation.eulerAngles.y, transform.localRotation.eulerAngles.z));
 	}
 }

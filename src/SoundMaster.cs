@@ -1,10 +1,10 @@
 /*
  * Keeps the soundscape music, the noise handler and the audio sources under the Granny object in
- * line with four flags. Each flag setter reruns AudioMadness, which at once mutes or restores the
- * Granny sources and the noise and decides whether the soundscape should be low. FixedUpdate then
- * ramps the soundscape toward that level a step at a time. Awake captures the normal and low
- * soundscape volumes and Start captures the noise and Granny volumes, and these captured values
- * are the restore targets.
+ * line with four flags and the TurnDownVolume holds still running. Each flag setter reruns
+ * AudioMadness, which at once mutes or restores the Granny sources and the noise and decides
+ * whether the soundscape should be low. FixedUpdate then ramps the soundscape toward that level a
+ * step at a time. Awake captures the normal and low soundscape volumes and Start captures the
+ * noise and Granny volumes, and these captured values are the restore targets.
  */
 using UnityEngine;
 using System.Collections;
@@ -188,8 +188,8 @@ public class SoundMaster : MonoBehaviour {
 	void AudioMadness() {
 
 		// A city attack or the speak flag mutes both the Granny sources and the noise. ElseTalking
-		// alone mutes only the noise, and ElseAttacking alone mutes only the Granny sources. Only
-		// the speak flag dims the soundscape.
+		// alone mutes only the noise, and ElseAttacking or a TurnDownVolume hold alone mutes only
+		// the Granny sources. Only the speak flag, or a hold, dims the soundscape.
 		bool volumesLowOnSpeak = false;
 		bool lowerVolume = false;
 		bool shutupElse = false;

@@ -90,10 +90,11 @@ public class GrannyWalks : GrannyPlay {
 		}
 	}
 
-	// Mouse Y 100 turns the camera 80° up, past zero: it stays at the top limit; down, at the bottom one.
+	// Mouse Y 100 turns the camera 80° up, past zero: it stays at the top limit; -100, 80° down past
+	// 90°: at the bottom one, facing forward.
 	[Theory]
 	[InlineData(100, 30)]
-	[InlineData(-40, 60)]
+	[InlineData(-100, 60)]
 	public void AHardPitchStopsAtItsLimit(int mouseY, float pitch) {
 		StartPlaying();
 		Do("mouse 0 " + mouseY);
