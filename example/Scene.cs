@@ -182,7 +182,7 @@ public static class Scene {
 		Add<LevelManager>(master, l => {
 			l.normalUfoPrefab = normalUfo; l.tankUfoPrefab = tankUfo;
 			l.heklaVulcano = hekla.transform; l.chair = chair.transform;
-			l.tutorialWaterTime = 5; l.Barrier = barrier;
+			l.tutorialWaterTime = 5;
 			l.endgameSpawnPosition = new[] { spawn.transform };
 			l.grannyEndWin = win; l.grannyEndLose = lose;
 		});

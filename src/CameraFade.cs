@@ -21,8 +21,6 @@ public class CameraFade : MonoBehaviour {
 		target = color;
 		this.duration = duration;
 		elapsed = 0;
-		if(duration <= 0)
-			current = color;
 	}
 
 	void Update() {

@@ -135,6 +135,7 @@ public class Cities : Play {
 		Assert.All(ufos, u => Assert.Equal(UfoBehaviour.UfoState.Retreating, u.ufoState));
 		for (int i = 0; i < 40; i++) heard += Do("wait 0.1", "look");
 		Assert.True(Vector3.Distance(crater.position, home) < 0.1f);
+		Assert.False(crater.GetComponent<Crater>().enabled);
 		Assert.True(Vector3.Distance(london.transform.position, home) > 3.9f);
 		Assert.Contains("[progressCheckOff] at (83,", Screen());
 		Assert.DoesNotContain("\"London\"", Screen());

@@ -141,20 +141,4 @@ public class WorldMoves : Play {
 		Do("wait 3");
 		Assert.Null(Find<WaterRing>());
 	}
-
-	[Fact]
-	public void ACraterRisesIntoTheDestroyedCitysPlace() {
-		City london = CityNamed("London");
-		Vector3 place = london.transform.position;
-		TutorialTo(LevelManager.TutorialStep.Jump);
-		Do("press Space");
-		for (int i = 0; i < 20000 && london.healthCurrent > 0; i++) Do("wait 0.02");
-		Do("wait 0.1");
-		Crater crater = Find<Crater>();
-		float below = Vector3.Distance(crater.transform.position, place);
-		Assert.InRange(below, 3, 4);
-		Do("wait 3");
-		Assert.Equal(place, crater.transform.position);
-		Assert.False(crater.enabled);
-	}
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public class AnimationEvent {
 		public float time;
@@ -67,7 +67,7 @@ namespace UnityEngine {
 					Fire(s, from, length, false);
 					s.time = to - length;
 					Fire(s, 0, s.time, false);
-				} else if (to >= length && s.wrapMode != WrapMode.ClampForever) {
+				} else if (to >= length) {
 					s.enabled = false;
 					s.time = 0;
 					Fire(s, from, length, true);

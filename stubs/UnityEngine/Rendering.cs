@@ -6,8 +6,8 @@ using System.IO;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum TextAnchor { UpperLeft, MiddleLeft, MiddleRight }
+	public enum ScaleMode { StretchToFill, ScaleToFit }
 
 	public class Texture : Object {
 		public virtual int width { get; protected set; }
@@ -55,10 +55,8 @@ namespace UnityEngine {
 	public class ParticleRenderer : Renderer { }
 
 	public class LineRenderer : Renderer {
-		public Vector3[] positions = new Vector3[2];
-		public float startWidth, endWidth;
-		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetWidth(float start, float end) { }
 	}
 
 	// Counts what it emits: particleCount is every particle emitted so far.
