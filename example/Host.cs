@@ -6,7 +6,10 @@
 //   click X Y                 a left click at X,Y of the 960×600 screen (top-left origin), and a frame after it
 //   wait SECONDS              frames for that long, the keys as held
 //   focus on|off              the window gaining or losing focus
-//   look                      the GUI of the last frame, Granny, the cities, UFOs and the rolling pin
+//   look                      the GUI of the last frame, the sound, time and cursor, Granny, the cities,
+//                             UFOs and the rolling pin
+//   look NAME                 one object (a name or a path with '/'): where it is, its scale, animations,
+//                             renderers, audio sources and particle emitters
 using System;
 using System.Globalization;
 using System.Linq;
@@ -50,12 +53,12 @@ public static class Host {
 			break;
 		case "wait": Player.Run(Number(w[1])); break;
 		case "focus": Player.Focus(w[1] == "on"); break;
-		case "look": text.Append(Look()); break;
+		case "look": text.Append(w.Length > 1 ? Look(line.Substring(line.IndexOf("look") + 4).Trim()) : Look()); break;
 		default: return "unknown command: " + line + "\n";
 		}
 		if (AudioListener.started.Count > 0) {
 			var clips = AudioListener.started.GroupBy(c => c.name).Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
-			text.Append("sounds: " + string.Join(", ", clips) + "\n");
+			text.Append((AudioListener.volume == 0 ? "sounds (muted): " : "sounds: ") + string.Join(", ", clips) + "\n");
 			AudioListener.started.Clear();
 		}
 		return text.ToString();
@@ -67,6 +70,7 @@ public static class Host {
 	static string Look() {
 		var text = new StringBuilder("screen:\n");
 		foreach (GUIItem item in GUI.shown) text.Append("  " + item + "\n");
+		text.Append(string.Format(invariant, "sound volume {0:0.###}, time scale {1:0.###}, cursor {2}\n", AudioListener.volume, Time.timeScale, UnityEngine.Screen.lockCursor ? "locked" : "free"));
 		GameObject intro = GameObject.Find("IntroElse@intro_movie");
 		if (intro != null) text.Append("Granny in the intro: " + Playing(intro.animation) + "\n");
 		Transform granny = GameObject.Find("Granny").transform;
@@ -78,6 +82,29 @@ public static class Host {
 		}
 		var pickup = (WeaponPickup)UnityEngine.Object.FindObjectOfType(typeof(WeaponPickup));
 		if (pickup != null) text.Append(Where("rolling pin", granny, pickup.transform));
+		return text.ToString();
+	}
+
+	// One object found as GameObject.Find finds it, so an active one, with what it and its children hold.
+	static string Look(string name) {
+		GameObject go = GameObject.Find(name);
+		if (go == null) return "no " + name + "\n";
+		Transform t = go.transform;
+		var text = new StringBuilder(Where(string.Format(invariant, "{0} (active, {1:0.00} above the ground)", name, t.position.magnitude - Scene.EarthRadius), GameObject.Find("Granny").transform, t).Substring(2));
+		text.Append(string.Format(invariant, "  scale ({0:0.00}, {1:0.00}, {2:0.00})\n", t.localScale.x, t.localScale.y, t.localScale.z));
+		foreach (Animation a in go.GetComponentsInChildren<Animation>()) text.Append("  animation of " + a.name + ": " + Playing(a) + "\n");
+		foreach (Renderer r in go.GetComponentsInChildren<Renderer>()) {
+			text.Append("  renderer of " + r.name + (r.enabled ? ", enabled:" : ", disabled:"));
+			foreach (Material m in r.materials) {
+				Vector2 offset = m.GetTextureOffset("_MainTex");
+				text.Append(string.Format(invariant, " {0} [{1}] offset ({2:0.000}, {3:0.000})", m.name, m.mainTexture == null ? "" : m.mainTexture.name, offset.x, offset.y));
+			}
+			text.Append("\n");
+		}
+		foreach (AudioSource s in go.GetComponentsInChildren<AudioSource>())
+			text.Append(string.Format(invariant, "  audio of {0}: {1}, volume {2:0.00}, {3}\n", s.name, s.clip == null ? "no clip" : s.clip.name, s.volume, s.isPlaying ? "playing" : "silent"));
+		foreach (ParticleEmitter e in go.GetComponentsInChildren<ParticleEmitter>())
+			text.Append(string.Format(invariant, "  emitter of {0}: {1}, energy {2:0.0} to {3:0.0}\n", e.name, e.emit ? "emitting" : "not emitting", e.minEnergy, e.maxEnergy));
 		return text.ToString();
 	}
 
