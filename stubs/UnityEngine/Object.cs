@@ -138,13 +138,14 @@ namespace UnityEngine {
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
-		// By name, or by a path of names with '/' (a leading '/' starts at a root).
-		public static GameObject Find(string name) { return Player.scene.FirstOrDefault(g => !g.destroyed && PathIs(g.transform, name)); }
-		static bool PathIs(Transform t, string path) {
-			int slash = path.LastIndexOf('/');
-			if (slash < 0) return t.name == path;
-			Transform parent = t.parent;
-			return t.name == path.Substring(slash + 1) && (slash == 0 ? parent == null : parent != null && PathIs(parent, path.Substring(0, slash)));
+		// By name, or by a path of names with '/' below the first (a leading '/' makes it a root).
+		public static GameObject Find(string name) {
+			string path = name.TrimStart('/');
+			int slash = path.IndexOf('/');
+			string first = slash < 0 ? path : path.Substring(0, slash);
+			return Player.scene.Where(g => !g.destroyed && g.name == first && (path == name || g.transform.parent == null))
+				.Select(g => slash < 0 ? g.transform : g.transform.Find(path.Substring(slash + 1)))
+				.FirstOrDefault(t => t != null)?.gameObject;
 		}
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Player.scene.Where(g => g.tag == tag && !g.destroyed).ToArray(); }
