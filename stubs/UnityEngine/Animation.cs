@@ -72,8 +72,8 @@ namespace UnityEngine {
 					s.time = 0;
 					Fire(s, from, length, true);
 				} else {
-					s.time = Mathf.Min(to, length);
-					Fire(s, from, s.time, false);
+					s.time = to;
+					Fire(s, from, to, false);
 				}
 			}
 		}
