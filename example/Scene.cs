@@ -223,7 +223,7 @@ public static class Scene {
 		granny.transform.position = Start;
 		Add<GrannyBehaviour>(granny);
 		Add<NoiseHandler>(granny, n => { n.noise = Clip("noise", 30); n.relativeVolume = 1; });
-		// Her radius also sets how far ahead her steps look for walls: more than a step.
+		// Her radius is also how far beyond each step she looks for walls.
 		Add<CapsuleCollider>(granny, c => { c.radius = 1.2f; c.height = 2.4f; c.center = new Vector3(0, 1.1f, 0); });
 		granny.AddComponent<AudioSource>();
 		granny.AddComponent<AudioListener>();

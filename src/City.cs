@@ -260,11 +260,11 @@ public class City : MonoBehaviour {
 			Vector2 spawningLocation = Random.insideUnitCircle.normalized;
 			// Each saucer gets a random direction plus a radius and height that grow with its
 			// index. With radii 2 to 6 and two normal saucers and no tanks, the radii are 4 and 6.
-			spawningLocation *= spawner.minUFOradius + (i+1)*(spawner.maxUFOradius-spawner.minUFOradius)/(normalUfos+tankUfos);
+			spawningLocation *= spawner.minUFOradius + (i+1)*(spawner.maxUFOradius-spawner.minUFOradius)/invadingUFOs.Count;
 			
 			Vector3 spawningDirection = this.transform.right*spawningLocation.x + this.transform.forward*spawningLocation.y;
 			
-			float startingHeight = spawner.minUFOheight + (i+1)*(spawner.maxUFOheight-spawner.minUFOheight)/(normalUfos+tankUfos);
+			float startingHeight = spawner.minUFOheight + (i+1)*(spawner.maxUFOheight-spawner.minUFOheight)/invadingUFOs.Count;
 
 			// The spawn point sits above the city along its up axis, at spawnHeight minus three
 			// times the starting height.

@@ -1,6 +1,6 @@
 /*
- * Rises along its local up axis each frame until it is within 0.05 units of the target given to
- * initializeCrater. It then snaps to that target and disables itself.
+ * Rises along its local up axis each frame until it is within 0.05 units below the target given to
+ * initializeCrater, or past it. It then snaps to that target and disables itself.
  */
 using UnityEngine;
 
@@ -17,7 +17,7 @@ public class Crater : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		if(Vector3.Distance(transform.position,targetPosition) > 0.05f)
+		if(Vector3.Dot(targetPosition - transform.position, transform.up) > 0.05f)
 			transform.Translate(Vector3.up*riseSpeed*Time.deltaTime, Space.Self);
 		else {
 			transform.position = targetPosition;

@@ -324,17 +324,17 @@ public class GrannyBehaviour : MonoBehaviour
 		hits.AddRange(Physics.RaycastAll(
 			transform.position + transform.up/2,
 			movement.normalized,
-			movement.magnitude * collider.radius * transform.localScale.z
+			movement.magnitude + collider.radius * transform.localScale.z
 		));
 		hits.AddRange(Physics.RaycastAll(
 			transform.position + transform.up/2 - transform.right * collider.radius * transform.localScale.z,
 			movement.normalized,
-			movement.magnitude * collider.radius * transform.localScale.z
+			movement.magnitude + collider.radius * transform.localScale.z
 		));
 		hits.AddRange(Physics.RaycastAll(
 			transform.position + transform.up/2 + transform.right * collider.radius * transform.localScale.z,
 			movement.normalized,
-			movement.magnitude * collider.radius * transform.localScale.z
+			movement.magnitude + collider.radius * transform.localScale.z
 		));
 		
 		foreach (RaycastHit hit in hits) {

@@ -88,6 +88,7 @@ public class Localization : MonoBehaviour {
 
 		SetText(Text.London, "Go to London (in Europe)!", true);
 		SetText(Text.Egypt, "Go to Egypt and get the rolling pin!", true);
+		SetText(Text.London2, "Go back to London and smash the UFOs!", true);
 		SetText(Text.Rio, "Go to Rio (in South America)!", true);
 		SetText(Text.New_York, "Go to New York (in North America)!", true);
 		SetText(Text.Tokyo, "Go to Tokyo (in Asia)!", true);

@@ -25,7 +25,7 @@ public class MotherShipMovement : MonoBehaviour {
 			transform.position = hit.point + (transform.up * height);
 			if(Vector3.Distance(hit.point, targetCity.position) > 0.1f)
 			{
-				transform.Translate(((targetCity.position - hit.point).normalized) * speed * Time.deltaTime);
+				transform.Translate(Vector3.ClampMagnitude(targetCity.position - hit.point, speed * Time.deltaTime), Space.World);
 			}
 			
 			transform.rotation = Quaternion.FromToRotation(- transform.up, ray.direction) * transform.rotation;

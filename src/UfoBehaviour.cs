@@ -130,7 +130,7 @@ public class UfoBehaviour : MonoBehaviour
 			}
 			transform.Translate(Vector3.down * descendSpeed * Time.deltaTime, Space.Self);
 			transform.rotation = Quaternion.FromToRotation(-transform.up, ray.direction) * transform.rotation;
-			if(Mathf.Abs(Vector3.Distance(hit.point, transform.position) - targetHeight) < 0.1f)
+			if(Vector3.Distance(hit.point, transform.position) - targetHeight < 0.1f)
 			{
 				ufoState = UfoState.Attacking;
 			}

@@ -70,9 +70,12 @@ public class Cities : Play {
 		Transform ufo = london.ufos[0].transform;
 		UfoBehaviour u = ufo.GetComponent<UfoBehaviour>();
 		Assert.Equal(UfoBehaviour.UfoState.Descending, u.ufoState);
+		UfoBehaviour fast = london.ufos[1].GetComponent<UfoBehaviour>();
+		fast.descendSpeed = 50; // a unit a frame, five times the 0.2 window round its height
 		float high = ufo.position.magnitude;
 		string heard = WalkTo(london.transform.position, 7) + Do("wait 5");
 		Assert.Equal(UfoBehaviour.UfoState.Attacking, u.ufoState);
+		Assert.Equal(UfoBehaviour.UfoState.Attacking, fast.ufoState);
 		Assert.True(ufo.position.magnitude < high - 30);
 		Assert.True(london.healthCurrent < 10);
 		Assert.Contains("shootAudio", heard);
@@ -132,6 +135,7 @@ public class Cities : Play {
 		Assert.NotNull(GameObject.Find("CityExplosionPrefab"));
 		Transform crater = Find<Crater>().transform;
 		Assert.True(Vector3.Distance(crater.position, home) > 3);
+		crater.GetComponent<Crater>().riseSpeed = 15; // 0.3 a frame, more than the 0.1 window round its place
 		Assert.All(ufos, u => Assert.Equal(UfoBehaviour.UfoState.Retreating, u.ufoState));
 		for (int i = 0; i < 40; i++) heard += Do("wait 0.1", "look");
 		Assert.True(Vector3.Distance(crater.position, home) < 0.1f);
@@ -285,5 +289,12 @@ public class Cities : Play {
 		Do("wait 3.6");
 		Assert.True(tokyo.UnderAttack && CityNamed("Sydney").UnderAttack);
 		Assert.Equal(new[] { "Normal", "Normal", "Tank" }, tokyo.ufos.Select(u => u.GetComponent<UfoBehaviour>().ufoType.ToString()));
+
+		// Speedo saucers too spread between the least and the most radius (2 to 6), with no others.
+		City mumbai = CityNamed("Mumbai");
+		mumbai.normalUfos = 0;
+		mumbai.speedoUfos = 2;
+		mumbai.SpawnUfos();
+		Assert.Equal(new[] { 4f, 6f }, mumbai.ufos.Select(u => Mathf.Round(Vector3.ProjectOnPlane(u.transform.position - mumbai.transform.position, mumbai.transform.up).magnitude)));
 	}
 }

@@ -76,7 +76,8 @@ public class GrannyWalks : GrannyPlay {
 		Assert.InRange(Speed(), 0.18f, 0.22f);
 	}
 
-	// She presses on against the barrier, slowly turning to and fro.
+	// She presses on against the barrier, slowly turning to and fro, and stops her radius (1.2) short
+	// of its walls (12 out, 1.2 thick).
 	[Fact]
 	public void TheBarrierHoldsHerIn() {
 		StartPlaying();
@@ -86,7 +87,7 @@ public class GrannyWalks : GrannyPlay {
 			Do("hold W");
 			for (int i = 0; i < 100; i++) Do(i < 25 || i >= 75 ? "mouse 1 0" : "mouse -1 0");
 			Do("release W");
-			Assert.InRange(Vector3.Distance(Granny.transform.position, Scene.Start), 9, 12);
+			Assert.InRange(Vector3.Distance(Granny.transform.position, Scene.Start), 9, 9.8f);
 		}
 	}
 

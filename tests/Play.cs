@@ -20,20 +20,19 @@ public abstract class Play {
 	// Start, then skip the intro.
 	protected static void StartPlaying() { Do("click 470 550", "press Mouse0", "wait 1"); }
 
-	// Turns Granny with the mouse to face a point.
-	protected static void Face(Vector3 target) {
+	// Turns Granny with the mouse to face a point; gives the sounds of that frame.
+	protected static string Face(Vector3 target) {
 		Transform g = Granny.transform;
 		Vector3 to = Vector3.ProjectOnPlane(target - g.position, g.up);
 		float angle = Vector3.Angle(g.forward, to) * Mathf.Sign(Vector3.Dot(Vector3.Cross(g.forward, to), g.up));
-		Do(FormattableString.Invariant($"mouse {angle / 0.8f} 0"));
+		return Do(FormattableString.Invariant($"mouse {angle / 0.8f} 0"));
 	}
 
 	// Walks up to a point until she is that close, or the time runs out.
 	protected static string WalkTo(Vector3 target, float near = 1f, float seconds = 60) {
 		string heard = "";
 		for (float t = 0; t < seconds && Vector3.Distance(Granny.transform.position, target) > near; t += 0.2f) {
-			Face(target);
-			heard += Do("hold W", "wait 0.2");
+			heard += Face(target) + Do("hold W", "wait 0.2");
 		}
 		return heard + Do("release W");
 	}

@@ -113,12 +113,15 @@ public class WorldMoves : Play {
 	[Fact]
 	public void CloudsMoonAndMothershipMoveAndThingsKeepToTheSurface() {
 		Transform moon = Find<Moon>().transform, ship = Find<MotherShipMovement>().transform, mumbai = CityNamed("Mumbai").transform;
-		Vector3 moonWas = moon.position;
+		ship.rotation = Quaternion.AngleAxis(90, ship.up) * ship.rotation; // turned away from its course
+		Vector3 moonWas = moon.position, track = Vector3.Cross(ship.position, mumbai.position).normalized;
 		Do("wait 10");
 		Assert.Equal(0.1f, Find<CloudSphere>().renderer.material.GetTextureOffset("_MainTex").x, 3);
 		Assert.Equal(50, Vector3.Angle(moonWas, moon.position), 0);
 		Assert.Equal(80, moon.position.magnitude, 1);
-		Assert.True(Vector3.Distance(ship.position.normalized * Scene.EarthRadius, mumbai.position) < 0.5f);
+		Assert.True(Mathf.Abs(Vector3.Dot(ship.position.normalized, track)) < 0.01f); // straight for Mumbai
+		Do("wait 1");
+		Assert.True(Vector3.Distance(ship.position.normalized * Scene.EarthRadius, mumbai.position) < 0.1f);
 		Assert.Equal(Scene.EarthRadius + 20, ship.position.magnitude, 1);
 		Transform compass = Find<Compass>().transform;
 		Assert.True(Vector3.Angle(compass.up, compass.position) < 1);
