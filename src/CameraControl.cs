@@ -65,7 +65,7 @@ public class CameraControl : MonoBehaviour {
 		{
 			transform.localPosition = transform.localPosition + adjustMagnitude * Time.deltaTime;
 			transform.localRotation = Quaternion.Slerp(transform.localRotation, targetRotationQ, zoomSpeed * Time.deltaTime);
-		} else if (zooming) {
+		} else if (zooming && adjustMagnitude.sqrMagnitude <= 0.000001f) {
 			transform.localPosition = targetHeight;
 			transform.localRotation = targetRotationQ;
 			zooming = false;

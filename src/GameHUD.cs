@@ -136,8 +136,8 @@ public class GameHUD : MonoBehaviour, IGui
 		tutorialTextStyle.alignment = TextAnchor.UpperLeft;
 		tutorialTextStyle.font = tutorialFont;
 
-		cityNameTextFont.material.color = new Color(68.0f, 0, 0, 0);
-		regionTextFont.material.color = new Color(68.0f, 0, 0, 0);
+		cityNameTextFont.material.color = new Color(68.0f / 255.0f, 0, 0, 1);
+		regionTextFont.material.color = new Color(68.0f / 255.0f, 0, 0, 1);
 
 		currentTutorialIcon = tutorialPicWasd;
 	}
@@ -149,7 +149,7 @@ public class GameHUD : MonoBehaviour, IGui
 			if (commData.city.WarningGiven) commData.draw = true;
 
 			// Remove comm bar if city has been saved or destroyed and no ufos are left
-			if ((commData.city.saved && commData.city.ufos.Count <= 0)
+			if ((commData.city.saved && commData.city.ufos.Count <= 0 && !commData.movingBar)
 			    || (commData.city.healthCurrent <= 0 && commData.city.ufos.Count <= 0 && !commData.movingBar) ) 
 			{
 				commData.moveDirection = -1.0f;
@@ -256,8 +256,8 @@ public class GameHUD : MonoBehaviour, IGui
             GUI.DrawTexture(ProgressRect(progressCities, progressSizeCities), progressCity);
 			progressSizeCities -= Mathf.Min(progressSizeCities, progressSizeSpeed * Time.deltaTime);
 
-            GUI.Label(progressPeopleText, (progressPeopleCount.ToString() + localization.GetText(Localization.Text.GuiPeopleSaved)), ufoStyle);
-            GUI.Label(progressUFOText, progressUFOCount.ToString(), peopleStyle);
+            GUI.Label(progressPeopleText, (progressPeopleCount.ToString() + localization.GetText(Localization.Text.GuiPeopleSaved)), peopleStyle);
+            GUI.Label(progressUFOText, progressUFOCount.ToString(), ufoStyle);
 
 			for(int i = 0; i < 7; i++)
 			{
@@ -342,7 +342,7 @@ public class GameHUD : MonoBehaviour, IGui
 	
 	float SingleDigitMillions(int millions)
 	{
-		float roundedMillions = Mathf.Round(millions/100000);
+		float roundedMillions = Mathf.Round(millions/100000f);
 		return roundedMillions /10;
 	}
 

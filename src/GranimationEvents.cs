@@ -180,7 +180,7 @@ public class GranimationEvents : MonoBehaviour
 
     public void AttackSpeakSound()
     {        
-        attackSpeakSource.clip = attackSpeakSounds[Random.Range(0, attackSpeakSounds.Length -1)];
+        attackSpeakSource.clip = attackSpeakSounds[Random.Range(0, attackSpeakSounds.Length)];
 
         attackSpeakSource.Play();
     }
@@ -193,7 +193,7 @@ public class GranimationEvents : MonoBehaviour
         }
         if (grannyBehaviour.terrain == (int)GrannyBehaviour.Terrain.Water)
         {
-            audioSources[1].PlayOneShot(waterCaneStepSounds[Random.Range(0, waterCaneStepSounds.Count)], shallowWaterCaneStepSoundVolume);
+            audioSources[1].PlayOneShot(ShallowWaterCaneStepSounds[Random.Range(0, ShallowWaterCaneStepSounds.Count)], shallowWaterCaneStepSoundVolume);
 
             Instantiate(waterParticle, cane.position + -transform.up * 2.1f, transform.rotation);
         }
@@ -215,20 +215,20 @@ public class GranimationEvents : MonoBehaviour
     public void StrongHitLeft()
     {
         grannyBehaviour.SmashAlien(true, true);
-        audioSources[2].PlayOneShot(normalAttackSound, attackVolume);
+        audioSources[2].PlayOneShot(strongAttackSound, attackVolume);
     }
 
     public void StrongHitRight()
     {
         grannyBehaviour.SmashAlien(true, false);
-        audioSources[2].PlayOneShot(normalAttackSound, attackVolume);
+        audioSources[2].PlayOneShot(strongAttackSound, attackVolume);
     }
 
     public void AttackCharge()
     {
         if (grannyBehaviour.Attacking)
         {
-            audioSources[2].PlayOneShot(attackChargeSounds[Random.Range(0, attackChargeSounds.Length - 1)], chargeVolume);
+            audioSources[2].PlayOneShot(attackChargeSounds[Random.Range(0, attackChargeSounds.Length)], chargeVolume);
         }
     }
 
@@ -240,7 +240,7 @@ public class GranimationEvents : MonoBehaviour
     void PlayFootStepSound() {
         if (grannyBehaviour.terrain == (int)GrannyBehaviour.Terrain.Ground)
         {
-            int rand = Random.Range(0, footStepSunds.Count - 2);
+            int rand = Random.Range(0, footStepSunds.Count - 1);
             if (rand >= lastPlayedGroundClip)
                 rand++;
             audioSources[0].PlayOneShot(footStepSunds[rand], groundStepSoundVolume);
@@ -248,8 +248,8 @@ public class GranimationEvents : MonoBehaviour
         }
         if (grannyBehaviour.terrain == (int)GrannyBehaviour.Terrain.Water)
         {
-            int clipNumber = Random.Range(0, shallowWaterFootStepSounds.Count - 2);
-            int otherClipNumber = Random.Range(0, otherShallowWaterFootStepSounds.Count - 2);
+            int clipNumber = Random.Range(0, shallowWaterFootStepSounds.Count - 1);
+            int otherClipNumber = Random.Range(0, otherShallowWaterFootStepSounds.Count - 1);
             if (clipNumber >= lastPlayedWaterClip)
                 clipNumber++;
             if (otherClipNumber >= lastPlayedOtherWaterClip)
@@ -302,9 +302,9 @@ public class GranimationEvents : MonoBehaviour
             Color hitColor = GetGlobeColor(geoInfo.textureCoord);
 
             if ( ColorDistance(hitColor, Color.red) < 0.1f ){
-                audioSources[1].clip = groundJumps[Random.Range(0, groundJumps.Length -1)];
+                audioSources[1].clip = groundJumps[Random.Range(0, groundJumps.Length)];
             }else{
-                audioSources[1].clip = waterJumps[Random.Range(0, waterJumps.Length - 1)];
+                audioSources[1].clip = waterJumps[Random.Range(0, waterJumps.Length)];
             }
 
             audioSources[1].volume = jumpVolume;
@@ -376,7 +376,7 @@ public class GranimationEvents : MonoBehaviour
 
     public void PlayCitySaved1Sounds()
     {
-        citySavedLostAudioSource.clip = citySaved1Sounds[UnityEngine.Random.Range(0, citySaved1Sounds.Length-1)];
+        citySavedLostAudioSource.clip = citySaved1Sounds[UnityEngine.Random.Range(0, citySaved1Sounds.Length)];
         citySavedLostAudioSource.Play();
         Vox feedback = localization.GetVoice(positiveFeedback[UnityEngine.Random.Range(0, positiveFeedback.Length)]);
         localization.PlaySpeak(feedback);
@@ -385,7 +385,7 @@ public class GranimationEvents : MonoBehaviour
 
     public void PlayCitySaved2Sounds()
     {
-        citySavedLostAudioSource.clip = citySaved2Sounds[UnityEngine.Random.Range(0, citySaved2Sounds.Length-1)];
+        citySavedLostAudioSource.clip = citySaved2Sounds[UnityEngine.Random.Range(0, citySaved2Sounds.Length)];
         citySavedLostAudioSource.Play();
         Vox feedback = localization.GetVoice(positiveFeedback[UnityEngine.Random.Range(0, positiveFeedback.Length)]);
         localization.PlaySpeak(feedback);
@@ -393,7 +393,7 @@ public class GranimationEvents : MonoBehaviour
 
     public void PlayCityLostSounds()
     {
-        citySavedLostAudioSource.clip = cityLostSounds[UnityEngine.Random.Range(0, cityLostSounds.Length-1)];
+        citySavedLostAudioSource.clip = cityLostSounds[UnityEngine.Random.Range(0, cityLostSounds.Length)];
         citySavedLostAudioSource.Play();
         Vox feedback = localization.GetVoice(negativeFeedback[UnityEngine.Random.Range(0, negativeFeedback.Length)]);
         localization.PlaySpeak(feedback);

@@ -127,11 +127,11 @@ public class LevelManager : MonoBehaviour {
 
         if (cityLost)
         {
-            Instantiate(grannyEndLose, endgameSpawnPosition[Random.Range(0, endgameSpawnPosition.Length - 1)].position, Quaternion.identity);
+            Instantiate(grannyEndLose, endgameSpawnPosition[Random.Range(0, endgameSpawnPosition.Length)].position, Quaternion.identity);
         }
         else
         {
-            Instantiate(grannyEndWin, endgameSpawnPosition[Random.Range(0, endgameSpawnPosition.Length - 1)].position, Quaternion.identity);
+            Instantiate(grannyEndWin, endgameSpawnPosition[Random.Range(0, endgameSpawnPosition.Length)].position, Quaternion.identity);
         }
     }
 

@@ -267,6 +267,8 @@ public class Localization : MonoBehaviour {
 		Resources.UnloadUnusedAssets();
 
 		isEnglish = english;
+		GrannyBehaviour grannyBehaviour = GameObject.Find("Granny").GetComponent<GrannyBehaviour>();
+		speakSource.volume = english ? grannyBehaviour.englishSpeakVolume : grannyBehaviour.danishSpeakVolume;
 
 	}
 

@@ -7,6 +7,7 @@ public class PauseHUD : MonoBehaviour, IGui
 	public Texture2D screenTint;
 	public Texture2D pauseTexture;
 	bool reducedSpeed = false;
+	float volumeBeforePause = 1;
 
 	public Rect pauseTexturePosition = new Rect(200,50,600,200);
 	public Rect restartGamePosition = new Rect(0,0,960,600);
@@ -19,6 +20,7 @@ public class PauseHUD : MonoBehaviour, IGui
 		{
 			Screen.lockCursor = false;
 			Time.timeScale = 0.001f;
+			volumeBeforePause = AudioListener.volume;
 			AudioListener.volume = 0;
 			reducedSpeed = true;
 		}
@@ -32,7 +34,7 @@ public class PauseHUD : MonoBehaviour, IGui
 			Time.timeScale = 1.0f;
 			reducedSpeed = false;
 			Screen.lockCursor = true;
-			AudioListener.volume = 1;
+			AudioListener.volume = volumeBeforePause;
 			guiControl.activeGUI = GUIControl.GUITypes.HUD;
 		}
 		
@@ -51,7 +53,7 @@ public class PauseHUD : MonoBehaviour, IGui
 	{	
 		Time.timeScale = 1.0f;
 		reducedSpeed = false;
-		AudioListener.volume = 1;
+		AudioListener.volume = volumeBeforePause;
 		Screen.lockCursor = true;
 		guiControl.activeGUI = GUIControl.GUITypes.HUD;
 	}

@@ -364,7 +364,7 @@ public class UfoBehaviour : MonoBehaviour
 
 	private void OnTriggerEnter(Collider coll)
 	{		  
-		if (coll.name == "Granny")
+		if (coll.name == "Granny" && (ufoState == UfoState.Attacking || ufoState == UfoState.AvoidingGranny))
 		{		
 			rotationSpeed = -rotationSpeed;					  
 			rotationSpeedBoost = 5f;

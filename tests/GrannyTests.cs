@@ -111,11 +111,12 @@ public class GrannyAttacks : GrannyPlay {
 		Do("wait 6");
 		UfoBehaviour ufo = Ufo;
 		GoUpTo(ufo);
+		float near = Vector3.Distance(ufo.transform.position, Granny.transform.position);
 		string heard = Swing("0.1");
 		Assert.Contains("Granny: Normal Attack", heard);
 		Assert.Contains("deathAudio", heard);
 		Assert.Equal(UfoBehaviour.UfoState.Dead, ufo.ufoState);
-		Assert.True(Vector3.Distance(ufo.transform.position, Granny.transform.position) > 8);
+		Assert.True(Vector3.Distance(ufo.transform.position, Granny.transform.position) > near + 5);
 		Assert.Contains(Counter(1), Screen());
 	}
 
@@ -142,7 +143,7 @@ public class GrannyAttacks : GrannyPlay {
 		TutorialTo(Step.KillNormalUFO);
 		UfoBehaviour ufo = Ufo;
 		Face(ufo.transform.position);
-		Assert.Contains("normalAttackSound", Swing("1.7"));
+		Assert.Contains("strongAttackSound", Swing("1.7"));
 		Do("wait 5");
 		GoUpTo(ufo);
 		Do("mouse 90 0");
