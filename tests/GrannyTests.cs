@@ -77,7 +77,7 @@ public class GrannyWalks : GrannyPlay {
 	}
 
 	// She presses on against the barrier, slowly turning to and fro, and stops her radius (1.2) short
-	// of its walls (12 out, 1.2 thick).
+	// of its walls (12 out, radius 1.2).
 	[Fact]
 	public void TheBarrierHoldsHerIn() {
 		StartPlaying();
