@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Vox = UnityEngine.AudioClip;
 
 public class GranimationEvents : MonoBehaviour
 {
@@ -378,7 +377,7 @@ public class GranimationEvents : MonoBehaviour
     {
         citySavedLostAudioSource.clip = citySaved1Sounds[UnityEngine.Random.Range(0, citySaved1Sounds.Length)];
         citySavedLostAudioSource.Play();
-        Vox feedback = localization.GetVoice(positiveFeedback[UnityEngine.Random.Range(0, positiveFeedback.Length)]);
+        AudioClip feedback = localization.GetVoice(positiveFeedback[UnityEngine.Random.Range(0, positiveFeedback.Length)]);
         localization.PlaySpeak(feedback);
         
     }
@@ -387,7 +386,7 @@ public class GranimationEvents : MonoBehaviour
     {
         citySavedLostAudioSource.clip = citySaved2Sounds[UnityEngine.Random.Range(0, citySaved2Sounds.Length)];
         citySavedLostAudioSource.Play();
-        Vox feedback = localization.GetVoice(positiveFeedback[UnityEngine.Random.Range(0, positiveFeedback.Length)]);
+        AudioClip feedback = localization.GetVoice(positiveFeedback[UnityEngine.Random.Range(0, positiveFeedback.Length)]);
         localization.PlaySpeak(feedback);
     }
 
@@ -395,7 +394,7 @@ public class GranimationEvents : MonoBehaviour
     {
         citySavedLostAudioSource.clip = cityLostSounds[UnityEngine.Random.Range(0, cityLostSounds.Length)];
         citySavedLostAudioSource.Play();
-        Vox feedback = localization.GetVoice(negativeFeedback[UnityEngine.Random.Range(0, negativeFeedback.Length)]);
+        AudioClip feedback = localization.GetVoice(negativeFeedback[UnityEngine.Random.Range(0, negativeFeedback.Length)]);
         localization.PlaySpeak(feedback);
     }
 }
