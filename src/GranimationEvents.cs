@@ -264,8 +264,8 @@ public class GranimationEvents : MonoBehaviour
     void PlayerWaterFootStep()
     {
         var clips = new List<AudioClip>(waterFootStepSounds);
-        if (!(waterStep1 == null)) clips.Remove(waterStep1);
-        if (!(waterStep2 == null)) clips.Remove(waterStep2);
+        if (waterStep1 != null) clips.Remove(waterStep1);
+        if (waterStep2 != null) clips.Remove(waterStep2);
         var rand = Random.Range(0, clips.Count );
 
         waterStep2 = waterStep1;
@@ -358,14 +358,12 @@ public class GranimationEvents : MonoBehaviour
         Texture2D globeTexture = (Texture2D)earthTransform.GetComponentInChildren<Renderer>().materials[0].mainTexture;
         hitCoords.x *= globeTexture.width;
         hitCoords.y *= globeTexture.height;
-        Color hitColor = globeTexture.GetPixel((int)(hitCoords.x + colorOffsetX), (int)hitCoords.y);
-        return hitColor;
+        return globeTexture.GetPixel((int)(hitCoords.x + colorOffsetX), (int)hitCoords.y);
     }
 
     float ColorDistance(Color A, Color B)
     {
-        float colorDif = Mathf.Abs(A.r - B.r) + Mathf.Abs(A.g - B.g) + Mathf.Abs(A.b - B.b) + Mathf.Abs(A.a - B.a);
-        return colorDif;
+        return Mathf.Abs(A.r - B.r) + Mathf.Abs(A.g - B.g) + Mathf.Abs(A.b - B.b) + Mathf.Abs(A.a - B.a);
     }
 
     public void CityEndAnimationOver()

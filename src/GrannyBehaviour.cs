@@ -393,14 +393,11 @@ public class GrannyBehaviour : MonoBehaviour
 		hitCoords.x *= mapTexture.width;
 		hitCoords.y *= mapTexture.height;
 		
-		Color pixelColor = mapTexture.GetPixel((int)(hitCoords.x + colorOffsetX), (int)hitCoords.y);
-		
-		return pixelColor;
+		return mapTexture.GetPixel((int)(hitCoords.x + colorOffsetX), (int)hitCoords.y);
 	}
 	private float colorOffsetX = 1362;
 	private float ColorDistance(Color expected, Color hit) {
-		float dist = Mathf.Abs(expected.r-hit.r) + Mathf.Abs(expected.g-hit.g) + Mathf.Abs(expected.b-hit.b)+ Mathf.Abs(expected.a-hit.a);
-		return dist;
+		return Mathf.Abs(expected.r-hit.r) + Mathf.Abs(expected.g-hit.g) + Mathf.Abs(expected.b-hit.b)+ Mathf.Abs(expected.a-hit.a);
 	}
 
 	public bool Attacking {

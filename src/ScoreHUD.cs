@@ -284,8 +284,8 @@ IEnumerator CalculateScore(float delay) {
 		peopleSaved += (int)(city.populationCurrent * ((float)city.healthCurrent/(float)city.healthMax));
 		peopleDead += city.populationMax;
 		maxPeople += city.populationMax;
-		maxUfos += (int)(city.normalUfos + city.tankUfos);
-		maxCombo = Mathf.Max(maxCombo, (int)(city.normalUfos + city.tankUfos));
+		maxUfos += city.normalUfos + city.tankUfos;
+		maxCombo = Mathf.Max(maxCombo, city.normalUfos + city.tankUfos);
 		if(city.healthCurrent > 0) {
 			citiesSaved++;
 		}

@@ -162,8 +162,8 @@ public class SpawnUFO : MonoBehaviour
 	private void startAttack(int cityIndex)
 	{
 		cities[cityIndex].UnderAttack = true;
-		currentWarningDelayTimers.Add(((float) cities[cityIndex].warningDelay));
-		currentAttackDelayTimers.Add(((float) cities[cityIndex].attackDelay));
+		currentWarningDelayTimers.Add(cities[cityIndex].warningDelay);
+		currentAttackDelayTimers.Add(cities[cityIndex].attackDelay);
 		citiesWaitingForAttack.Add(cityIndex);
 		citiesWaitingForWarning.Add(cityIndex);
 	}
