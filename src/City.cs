@@ -268,9 +268,9 @@ public class City : MonoBehaviour {
 
 			// The spawn point sits above the city along its up axis, at spawnHeight minus three
 			// times the starting height.
-			Vector3 spawningLocation2 = this.transform.position + spawningDirection + this.transform.up*(spawner.spawnHeight - startingHeight*3);
+			Vector3 spawnPosition = this.transform.position + spawningDirection + this.transform.up*(spawner.spawnHeight - startingHeight*3);
 			
-			GameObject spawnedUFO = (GameObject) Instantiate(invadingUFOs[i], spawningLocation2, Quaternion.identity);
+			GameObject spawnedUFO = (GameObject) Instantiate(invadingUFOs[i], spawnPosition, Quaternion.identity);
 			
 			UfoBehaviour ufoObject = spawnedUFO.GetComponent<UfoBehaviour>();
 			// Each saucer is recorded so that RemoveUfoFromCity can detect the end of the attack

@@ -234,8 +234,8 @@ public class GameHUD : MonoBehaviour, IGui
 					regionNameStyle);
 
 				// Population
-                float s = SingleDigitMillions((int)(commData.city.populationCurrent * ((float)commData.city.healthCurrent / (float)commData.city.healthMax)));
-                string text = s.ToString() + localization.GetText(Localization.Text.GuiPeopleLeft);
+                float millionsLeft = SingleDigitMillions((int)(commData.city.populationCurrent * ((float)commData.city.healthCurrent / (float)commData.city.healthMax)));
+                string text = millionsLeft.ToString() + localization.GetText(Localization.Text.GuiPeopleLeft);
 
 				GUI.Box(
 					new Rect(commData.position.x + populationOffset.x, commData.position.y + populationOffset.y + posY, populationOffset.width, populationOffset.height),

@@ -167,13 +167,13 @@ public class GranimationEvents : MonoBehaviour
 
     public void WaterFootStepLeft()
     {
-        PlayerWaterFootStep();
+        PlayWaterFootStep();
         Instantiate(waterParticle, leftFoot.position + transform.up * 0.1f, transform.rotation);
     }
 
     public void WaterFootStepRight()
     {
-        PlayerWaterFootStep();
+        PlayWaterFootStep();
         Instantiate(waterParticle, rightFoot.position + transform.up * 0.1f, transform.rotation);
     }
 
@@ -261,7 +261,7 @@ public class GranimationEvents : MonoBehaviour
         }
     }
 
-    void PlayerWaterFootStep()
+    void PlayWaterFootStep()
     {
         var clips = new List<AudioClip>(waterFootStepSounds);
         if (waterStep1 != null) clips.Remove(waterStep1);

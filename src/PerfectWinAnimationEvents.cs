@@ -3,7 +3,7 @@ using UnityEngine;
 public class PerfectWinAnimationEvents : MonoBehaviour 
 {
 	public AudioClip[] sounds;
-	private bool patbjorn;
+	private bool winSoundPlayed;
 
 	// Use this for initialization
 	void Start ()
@@ -13,15 +13,15 @@ public class PerfectWinAnimationEvents : MonoBehaviour
 		sm.soundScapeVolumeModifier = 0.0f;
 
 		audio.PlayOneShot(local.GetVoice(Localization.Voice.PerfectWin));
-		patbjorn = false;
+		winSoundPlayed = false;
 	}
 	
 	public void PlayWinSound() 
 	{
-		if(!patbjorn)
+		if(!winSoundPlayed)
 		{
 			audio.clip = sounds[Random.Range(0,sounds.Length)];
-			patbjorn = true;
+			winSoundPlayed = true;
 			audio.Play();
 		}
 	}
